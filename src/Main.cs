@@ -53,10 +53,10 @@ namespace BetterPrimordialTeleporter {
             // method is left unpatched.
             if(c.TryGotoNext(MoveType.Before, x => x.MatchLdcI4(0))) {
                 // Steps past the load, so the delegate takes the 0 off the stack and pushes 2 in
-                // its place, and the later code sees 2.
+                // its place, and the later code sees Available.
                 c.Index++;
                 c.EmitDelegate<Func<int, int>>(delegate (int useless) {
-                    return 2;
+                    return (int)Interactability.Available;
                 });
             }
         }
